@@ -1,0 +1,10 @@
+using VeltaZa.SceneViewer.Management;
+
+namespace VeltaZa.SceneViewer.Management
+{
+    public enum AnimationControllerType
+    {
+        SmoothMove,
+        ExactTime
+    }
+}

@@ -11,7 +11,6 @@ using VeltaZa.Scene;
 using VeltaZa.SceneViewer.Management;
 using VeltaZa.SceneViewer.Windows;
 using VeltaZa.WinForms;
-using VeltaZa.WPF;
 using System.IO;
 using System.Diagnostics;
 using System.Windows.Threading;

@@ -5,8 +5,6 @@ using VeltaZa.KnowledgeDomain;
 using VeltaZa.Scene;
 using VeltaZa.Animation;
 using System.Windows.Forms;
-using VeltaZa.Utility;
-using VeltaZa.Rendering.DrawingObjects;
 using System.Windows;
 
 namespace VeltaZa.SceneViewer.Management
@@ -177,14 +175,14 @@ namespace VeltaZa.SceneViewer.Management
         }
 
         /// <summary>
-        /// Hides the objects tied to the previous viewpoint and records the target, so that
+        /// Hides the objects tied to the previous viewpoint and records it, so that
         /// OnAnimationEnd can show them again if the run is broken off.
         /// </summary>
         private void OnBeforeReachingViewpoint(Viewpoint prevViewpoint, Viewpoint nextViewpoint)
         {
             ViewpointManager.ChangeDrawingObjectsVisibility(prevViewpoint, false);
 
-            this.singleAnimatedViewpoint = nextViewpoint;
+            this.singleAnimatedViewpoint = prevViewpoint;
         }
 
         private void OnFirstViewpointAnimated(Viewpoint viewpoint)

@@ -212,9 +212,9 @@ namespace VeltaZa.SceneViewer.Management
         {
             float aov = attachedCamera.AngleOfView;
             float temp = (float)dY / 180.0f * aov;
-            // Zoom moves the scene's global camera, scaled by 1500; dY 18 with angle 0.8 gives
+            // Zoom moves the attached camera, scaled by 1500; dY 18 with angle 0.8 gives
             // 0.08 * 1500 = 120 units.
-            Viewer.Instance.SceneGraph.Camera.Forward(temp * 1500f);
+            attachedCamera.Forward(temp * 1500f);
         }
 
         public void MoveDown()
@@ -303,11 +303,9 @@ namespace VeltaZa.SceneViewer.Management
                             if (hit.Distance < Viewer.Instance.SceneGraph.Camera.Near) continue;
                             if (selectedHit == null || selectedHit.Distance > hit.Distance)
                             {
-                                // The object is read for each nearer hit even if invisible, so
-                                // selectedObject may end up as the last nearer hit that was
-                                // checked.
-                                selectedObject = Viewer.Instance.SceneGraph.GetDrawingObjectByID(hit.ObjectID);
-                                if (selectedObject.Visible) selectedHit = hit;
+                                // Only a visible object can become the pivot.
+                                DrawingObject hitObject = Viewer.Instance.SceneGraph.GetDrawingObjectByID(hit.ObjectID);
+                                if (hitObject.Visible) { selectedHit = hit; selectedObject = hitObject; }
                             }
                         }
                         if (selectedObject != null)

@@ -5,7 +5,6 @@ using System.Windows.Threading;
 using System.Windows.Forms;
 using System.Security.Permissions;
 using VeltaZa.Viewer.Remoting;
-using VeltaZa.Viewer.Settings;
 
 #endregion
 

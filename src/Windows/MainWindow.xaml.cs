@@ -1,7 +1,6 @@
 namespace VeltaZa.SceneViewer.Windows {
     using System;
     using System.Windows;
-    using System.Windows.ExtensionMethods;
     using System.Windows.Input;
     
 

@@ -11,7 +11,7 @@ namespace VeltaZa.SceneViewer.Controls
         public Control3D()
         {
             // The engine paints every pixel, so the background is never erased.
-            SetStyle(ControlStyles.Opaque | ControlStyles.AllPaintingInWmPaint | ControlStyles.UserPaint | ControlStyles.Selectable, true);
+            SetStyle(ControlStyles.Opaque | ControlStyles.AllPaintingInWmPaint | ControlStyles.UserPaint, true);
         }
 
         protected override void OnPaintBackground(PaintEventArgs e)

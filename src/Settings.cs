@@ -82,12 +82,9 @@ namespace VeltaZa.SceneViewer
                         {
                             if (value != null)
                             {
-                                // Parsed with the current culture, the same culture that ToString
-                                // uses when saving, so a value round-trips on one machine. For
-                                // example, 0.5 saved under a culture with a comma decimal
-                                // separator is written as "0,5". Under a culture that uses a
-                                // point, that text does not parse to 0.5.
-                                parameter = Convert.ChangeType(value, property.PropertyType, CultureInfo.CurrentCulture);
+                                // Parsed with the invariant culture, the same culture that Save
+                                // writes with, so 0.5 reads back as 0.5 under any culture.
+                                parameter = Convert.ChangeType(value, property.PropertyType, CultureInfo.InvariantCulture);
                             }
                         }
                         catch
@@ -132,9 +129,9 @@ namespace VeltaZa.SceneViewer
                     // Removing before adding leaves exactly one entry per key, whether or not the
                     // key was already present.
                     this.m_Configuration.AppSettings.Settings.Remove(setting.Name);
-                    // ToString with the current culture gives the text that Load parses back with
+                    // Written with the invariant culture, which Load parses back with
                     // Convert.ChangeType.
-                    this.m_Configuration.AppSettings.Settings.Add(setting.Name, property.GetValue(this, null).ToString());
+                    this.m_Configuration.AppSettings.Settings.Add(setting.Name, Convert.ToString(property.GetValue(this, null), CultureInfo.InvariantCulture));
                 }
             }
             try

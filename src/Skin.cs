@@ -50,7 +50,8 @@ namespace VeltaZa.SceneViewer
             ResourceDictionary containedResource;
             try
             {
-                containedResource = XamlReader.Load(XmlReader.Create(path)) as ResourceDictionary;
+                using (XmlReader reader = XmlReader.Create(path))
+                    containedResource = XamlReader.Load(reader) as ResourceDictionary;
             }
             catch (XamlParseException)
             {

@@ -68,6 +68,28 @@ namespace VeltaZa.SceneViewer.Tests
         }
 
         [Fact]
+        public void AKeyStillHeldKeepsMovingWhenAnotherIsReleased()
+        {
+            Raise(Control3D, "OnKeyDown", new KeyEventArgs(Keys.W));
+            try
+            {
+                Raise(Control3D, "OnKeyDown", new KeyEventArgs(Keys.A));
+                Pump(100);
+                Raise(Control3D, "OnKeyUp", new KeyEventArgs(Keys.A));
+                Pump(100);
+                float z = MainCamera.Position.Z;
+                Pump(100);
+
+                Assert.True(MainCamera.Position.Z > z);
+            }
+            finally
+            {
+                Raise(Control3D, "OnKeyUp", new KeyEventArgs(Keys.W));
+                Pump(100);
+            }
+        }
+
+        [Fact]
         public void ALeftDragTurnsTheCameraWhereItStands()
         {
             Drag(Control3D, MouseButtons.Left, 200, 150, 20, 0);

@@ -275,7 +275,9 @@ namespace VeltaZa.SceneViewer.Management
                 animator.BeginAnimation();
             }
             catch (IndexOutOfRangeException)
-            {}
+            {
+                IsAnimating = false;
+            }
         }
 
         /// <summary>
@@ -319,7 +321,6 @@ namespace VeltaZa.SceneViewer.Management
             animator.AfterReachingVP += OnAfterReachingViewpoint;
             animator.AnimationBreak += OnAnimationEnd;
             animator.ShowFirstVP += OnFirstViewpointAnimated;
-            animator.AnimationBreak += OnAnimationEnd;
             animator.ViewpointShowEnd += AnimationManager_AnimatedToViewpoint;
             animator.TimeController = new ViewpointsAnimatorSmoothMoveTimeController();
             animator.AnimationStarted += OnAnimationStarted;

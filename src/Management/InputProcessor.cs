@@ -349,11 +349,12 @@ namespace VeltaZa.SceneViewer.Management
 
         private void OnKeyUpHandler(object sender, KeyEventArgs e)
         {
-            // Releasing any key lets the timer stop at its next tick with input.
-            stopCamera = false;
             ApplyInputKey(e.KeyCode, Keys.None, false);
             UpdateInputSatate();
             ResetMouse();
+            // Releasing the last held key lets the timer stop at its next tick with input; while
+            // another key is still held, the timer keeps moving the camera.
+            stopCamera = MadeInputs;
             Viewer.Instance.DrawScene();
         }
 

@@ -47,11 +47,12 @@ namespace VeltaZa.SceneViewer.Management
         }
         private void OnIpcPingTickHandler(object sender, EventArgs e)
         {
-            // Only one document is processed at a time; a document set while another is loading is
-            // cleared in the finally block below.
+            // Only one document is processed at a time; a document set while another is loading
+            // waits for a later tick.
             if (document != null && !isProcessing)
             {
                 isProcessing = true;
+                VeltaZa.Viewer.Images.SceneImage received = document;
                 try
                 {
                     Viewer.Instance.UIManager.ProgressWindow.Owner = Viewer.Instance.UIManager.MainWindow;
@@ -60,18 +61,19 @@ namespace VeltaZa.SceneViewer.Management
                     // Loading runs on a thread-pool thread through the delegate's BeginInvoke so
                     // the modal progress window can show meanwhile.
                     ProcessDocumentDelegate doProcess = new ProcessDocumentDelegate(LoadDocument);
-                    doProcess.BeginInvoke(null, null);
+                    IAsyncResult loading = doProcess.BeginInvoke(null, null);
 
                     // Blocks this handler until LoadDocument hides the window; only then is the
-                    // engine told the document arrived.
+                    // engine told the document arrived, unless EndInvoke rethrows a loading error.
                     Viewer.Instance.UIManager.ProgressWindow.ShowDialog();
+                    doProcess.EndInvoke(loading);
                     ipcClient.NotifyDocumentRecived();
                 }
                 finally
                 {
                     // Cleared even when loading or notification throws, so a failed document is
-                    // not retried on every tick.
-                    document = null;
+                    // not retried on every tick; a document the engine sent meanwhile is kept.
+                    System.Threading.Interlocked.CompareExchange(ref document, null, received);
                     isProcessing = false;
                 }
             }
@@ -82,16 +84,21 @@ namespace VeltaZa.SceneViewer.Management
         /// </summary>
         private void LoadDocument()
         {
+            try
+            {
+                Viewer.Instance.SceneManager.Clear(true);
+                Viewer.Instance.SceneManager.Load(document);
 
-            Viewer.Instance.SceneManager.Clear(true);
-            Viewer.Instance.SceneManager.Load(document);
-
-            // Each newly loaded document starts from the viewpoint named "Top".
-            Viewer.Instance.ViewpointManager.ActivateViewpoint("Top");
-
-            Viewer.Instance.UIManager.ProgressWindow.Dispatcher.BeginInvoke(
-                new System.Windows.Forms.MethodInvoker(delegate { Viewer.Instance.UIManager.ProgressWindow.Hide(); })
-                );
+                // Each newly loaded document starts from the viewpoint named "Top".
+                Viewer.Instance.ViewpointManager.ActivateViewpoint("Top");
+            }
+            finally
+            {
+                // Hidden even when loading throws, so the modal progress window always ends.
+                Viewer.Instance.UIManager.ProgressWindow.Dispatcher.BeginInvoke(
+                    new System.Windows.Forms.MethodInvoker(delegate { Viewer.Instance.UIManager.ProgressWindow.Hide(); })
+                    );
+            }
 
             Viewer.Instance.UIManager.MainWindow.Dispatcher.BeginInvoke(
                  new System.Windows.Forms.MethodInvoker(delegate { Viewer.Instance.UIManager.MainWindow.Activate(); })

@@ -211,7 +211,7 @@ namespace VeltaZa.SceneViewer
                     break;
 
                 case "EnableShadows":
-                    ApplySehadowsSetting();
+                    ApplyShadowsSetting();
                     DrawScene();
                     break;
 
@@ -260,7 +260,7 @@ namespace VeltaZa.SceneViewer
             PritezaEngine.Instance.Properties.ImageQuality = (Mediate.ImageQuality)Settings.ImageQuality;
         }
 
-        private void ApplySehadowsSetting()
+        private void ApplyShadowsSetting()
         {
             SceneGraph.EnableShadows = Settings.EnableShadows;
         }

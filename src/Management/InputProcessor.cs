@@ -18,12 +18,12 @@ namespace VeltaZa.SceneViewer.Management
         /// Camera units per timer tick for keyboard movement; each tick at 30 ms moves the camera
         /// 50 units while a key is held.
         /// </summary>
-        private const Single MOVE_SPAWN_FACTOR = 50f;
+        private const Single MOVE_SPEED_FACTOR = 50f;
         /// <summary>
         /// Rotation per timer tick for keyboard turning, in the units RotateLeftHorizontal and
         /// RotateUp take.
         /// </summary>
-        private const Single ROTATE_SPAWN_FACTOR = 0.02f;
+        private const Single ROTATE_SPEED_FACTOR = 0.02f;
 
         /// <summary>
         /// Object to handle user inputs.
@@ -157,19 +157,19 @@ namespace VeltaZa.SceneViewer.Management
         #region – Moving methods  –
         internal void RotateRight()
         {
-            attachedCamera.RotateLeftHorizontal(ROTATE_SPAWN_FACTOR);
+            attachedCamera.RotateLeftHorizontal(ROTATE_SPEED_FACTOR);
         }
         internal void RotateBackward()
         {
-            attachedCamera.RotateUp(-ROTATE_SPAWN_FACTOR);
+            attachedCamera.RotateUp(-ROTATE_SPEED_FACTOR);
         }
         public void RotateLeft()
         {
-            attachedCamera.RotateLeftHorizontal(-ROTATE_SPAWN_FACTOR);
+            attachedCamera.RotateLeftHorizontal(-ROTATE_SPEED_FACTOR);
         }
         internal void RotateForward()
         {
-            attachedCamera.RotateUp(ROTATE_SPAWN_FACTOR);
+            attachedCamera.RotateUp(ROTATE_SPEED_FACTOR);
         }
 
         /// <summary>
@@ -201,7 +201,7 @@ namespace VeltaZa.SceneViewer.Management
             attachedCamera.RotateAroundPointSagittal(lookingAt, temp, 60.0f);
         }
 
-        private void AroundMoveHorizontal2()
+        private void AroundPointMoveHorizontal()
         {
             float aov = attachedCamera.AngleOfView;
             float temp = (float)dX / 180.0f * aov;
@@ -219,19 +219,19 @@ namespace VeltaZa.SceneViewer.Management
 
         public void MoveDown()
         {
-                attachedCamera.UpVertical(-MOVE_SPAWN_FACTOR);
+                attachedCamera.UpVertical(-MOVE_SPEED_FACTOR);
         }
         public void MoveUp()
         {
-            attachedCamera.UpVertical(MOVE_SPAWN_FACTOR);
+            attachedCamera.UpVertical(MOVE_SPEED_FACTOR);
         }
         public void MoveRight()
         {
-            attachedCamera.Left(MOVE_SPAWN_FACTOR);
+            attachedCamera.Left(MOVE_SPEED_FACTOR);
         }
         public void MoveLeft()
         {
-            attachedCamera.Left(-MOVE_SPAWN_FACTOR);
+            attachedCamera.Left(-MOVE_SPEED_FACTOR);
         }
         public void MoveForward()
         {
@@ -239,17 +239,17 @@ namespace VeltaZa.SceneViewer.Management
             // W still moves the view the expected way.
             if (attachedCamera.Direction.X <= 0.001 && attachedCamera.Direction.Y == -1.0 && attachedCamera.Direction.Z <= 0.001)
             {
-                attachedCamera.ForwardHorizontal(-MOVE_SPAWN_FACTOR);
+                attachedCamera.ForwardHorizontal(-MOVE_SPEED_FACTOR);
             }
-            else { attachedCamera.ForwardHorizontal(MOVE_SPAWN_FACTOR); }
+            else { attachedCamera.ForwardHorizontal(MOVE_SPEED_FACTOR); }
         }
         public void MoveBackward()
         {
             if (attachedCamera.Direction.X <= 0.001 && attachedCamera.Direction.Y == -1 && attachedCamera.Direction.Z <= 0.001)
             {
-                attachedCamera.ForwardHorizontal(MOVE_SPAWN_FACTOR);
+                attachedCamera.ForwardHorizontal(MOVE_SPEED_FACTOR);
             }
-            else { attachedCamera.ForwardHorizontal(-MOVE_SPAWN_FACTOR); }
+            else { attachedCamera.ForwardHorizontal(-MOVE_SPEED_FACTOR); }
 
         }
         #endregion
@@ -328,7 +328,7 @@ namespace VeltaZa.SceneViewer.Management
             if (leftMouse || rightMouse)
             {
                 MoveMouse(e.Location);
-                UpdateInputSatate();
+                UpdateInputState();
                 ResetMouse();
                 Viewer.Instance.DrawScene();
             }
@@ -338,7 +338,7 @@ namespace VeltaZa.SceneViewer.Management
         private void OnMouseWheelHandler(object sender, MouseEventArgs e)
         {
             ApplyMouseWheel(e.Delta);
-            UpdateInputSatate();
+            UpdateInputState();
             Viewer.Instance.DrawScene();
         }
 
@@ -350,7 +350,7 @@ namespace VeltaZa.SceneViewer.Management
         private void OnKeyUpHandler(object sender, KeyEventArgs e)
         {
             ApplyInputKey(e.KeyCode, Keys.None, false);
-            UpdateInputSatate();
+            UpdateInputState();
             ResetMouse();
             // Releasing the last held key lets the timer stop at its next tick with input; while
             // another key is still held, the timer keeps moving the camera.
@@ -373,7 +373,7 @@ namespace VeltaZa.SceneViewer.Management
             if (MadeInputs)
             {
                 // aktualizuj grafę
-                UpdateInputSatate();
+                UpdateInputState();
                 ResetMouse();
 
                 // renderuj kontrolkę
@@ -518,7 +518,7 @@ namespace VeltaZa.SceneViewer.Management
             wheel += delta;
             moveUp = wheel > 0;
             moveDown = wheel < 0;
-            UpdateInputSatate();
+            UpdateInputState();
             Viewer.Instance.DrawScene();
             moveUp = moveDown = false;
             wheel = 0;
@@ -528,7 +528,7 @@ namespace VeltaZa.SceneViewer.Management
         /// Keyboard moves apply first, then mouse modes: both buttons zoom and orbit, left alone
         /// turns the camera, right alone orbits the picked object.
         /// </summary>
-        private void UpdateInputSatate()
+        private void UpdateInputState()
         {
             //Aktualizuj stan sceny, kamery
             if (rotateLeft) RotateLeft();
@@ -546,7 +546,7 @@ namespace VeltaZa.SceneViewer.Management
             if (leftMouse && rightMouse)
             {
                 if (dY != 0) ZoomMove();
-                if (dX != 0) AroundMoveHorizontal2();
+                if (dX != 0) AroundPointMoveHorizontal();
             }
             else if (leftMouse)
             {
@@ -556,7 +556,7 @@ namespace VeltaZa.SceneViewer.Management
             else if (rightMouse)
             {
                 if (dY != 0) AroundMoveSagittal();
-                if (dX != 0) AroundMoveHorizontal2();
+                if (dX != 0) AroundPointMoveHorizontal();
             }
         }
         #endregion

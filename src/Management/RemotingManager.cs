@@ -23,7 +23,7 @@ namespace VeltaZa.SceneViewer.Management
         /// </summary>
         private const Int32 PING_INTERVAL = 100;//ms
         private readonly RemotingClient ipcClient;
-        private string selectorFilePath;
+        private string ipcConfigurationFilePath;
         private readonly Timer ipcPingTimer;
 
         private VeltaZa.Viewer.Images.SceneImage document;
@@ -192,7 +192,7 @@ namespace VeltaZa.SceneViewer.Management
 
         private void IpcConfigurationFilePathReinitialize()
         {
-            selectorFilePath = System.IO.Path.Combine(Viewer.Instance.ApplicationPath, Viewer.Instance.Settings.IpcConfigurationFilePath);
+            ipcConfigurationFilePath = System.IO.Path.Combine(Viewer.Instance.ApplicationPath, Viewer.Instance.Settings.IpcConfigurationFilePath);
         }
 
         #endregion
@@ -209,7 +209,7 @@ namespace VeltaZa.SceneViewer.Management
             if ((ipcClient != null) && (!ipcClient.CheckChannelRegistered()))
             {
                 // Polling starts only after a successful registration.
-                if (ipcClient.Register(selectorFilePath))
+                if (ipcClient.Register(ipcConfigurationFilePath))
                 {
                     //wystartuj pingowanie  
                     ipcPingTimer.Enabled = true;
@@ -237,9 +237,9 @@ namespace VeltaZa.SceneViewer.Management
         {
 
             // Falls back to a fixed caption when the localized resource is missing.
-            string yourCaptionText = (string)System.Windows.Application.Current.TryFindResource("msgBox_ConnectionFail_Title") ?? "Connection with PriteZa fail";
+            string captionText = (string)System.Windows.Application.Current.TryFindResource("msgBox_ConnectionFail_Title") ?? "Connection with PriteZa fail";
 
-            System.Windows.MessageBox.Show(e.Message, yourCaptionText, MessageBoxButton.OK, MessageBoxImage.Error);
+            System.Windows.MessageBox.Show(e.Message, captionText, MessageBoxButton.OK, MessageBoxImage.Error);
 
 
             //wyłącz odnawianie

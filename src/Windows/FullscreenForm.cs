@@ -21,7 +21,7 @@ namespace VeltaZa.SceneViewer.Windows
         /// Character code 27 is the Escape key as delivered by OnKeyPress; it is the only key this
         /// form reacts to directly.
         /// </summary>
-        private const char KEY_ECS = (char)27;
+        private const char KEY_ESC = (char)27;
 
         PritezaEngine pritezaEngine;
         SceneGraph sceneGraph;
@@ -93,7 +93,7 @@ namespace VeltaZa.SceneViewer.Windows
         protected override void OnKeyPress(KeyPressEventArgs e)
         {
             base.OnKeyPress(e);
-            if (e.KeyChar == KEY_ECS)
+            if (e.KeyChar == KEY_ESC)
             {
                 // Closing first and then flipping the setting means the FullScreen flag toggles
                 // only after this form is already closing.

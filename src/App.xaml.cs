@@ -3,7 +3,6 @@ using System.Windows.Input;
 using System;
 using System.Windows.Threading;
 using System.Threading;
-using VeltaZa.SceneViewer;
 
 namespace VeltaZa.SceneViewer
 {
@@ -69,7 +68,7 @@ namespace VeltaZa.SceneViewer
 
             // A plain Application is used rather than App, so the resources below are merged into
             // it by code instead of through App.xaml.
-            global::System.Windows.Application application = new global::System.Windows.Application();
+            Application application = new Application();
 
             //Załaduj skórkę
             ResourceDictionary skin = new ResourceDictionary();

@@ -204,11 +204,10 @@ namespace VeltaZa.SceneViewer
         public void SetAllSettingsToDefault()
         {
             // Set all default values
-            PropertyInfo[] allProperties = this.GetType().GetProperties();
             // Used when the configuration cannot be read. Every property with a SettingAttribute
             // gets its declared default, and each setter fires a change event for any value that
             // actually changes.
-            foreach (PropertyInfo property in allProperties)
+            foreach (PropertyInfo property in this.GetType().GetProperties())
             {
                 // Same attribute check as GetSettingAttribute, done inline.
                 object[] attributes = property.GetCustomAttributes(typeof(SettingAttribute), false);
@@ -353,7 +352,7 @@ namespace VeltaZa.SceneViewer
         /// <summary>
         /// Holds the indicator if shadows are enabled
         /// </summary>
-        private bool m_EnableShadows = (bool)false;
+        private bool m_EnableShadows = false;
         /// <summary>
         /// Name of the setting "EnableShadows"
         /// </summary>
@@ -716,7 +715,7 @@ namespace VeltaZa.SceneViewer
         /// Gets or sets the quality for the images. This is a value ranging between 0 and 2 and gives 
         /// if a high quality version or a high speed version should be displayed.
         /// </summary>
-        [Setting("ImageQuality", (int)1)]
+        [Setting("ImageQuality", 1)]
         public int ImageQuality
         {
             get
@@ -748,7 +747,7 @@ namespace VeltaZa.SceneViewer
         /// <summary>
         /// Gets or sets the rendering mode for the viewer. This is value ranging between 0 and 2 ando indicates if the Models are wireframe, surface models or both
         /// </summary>
-        [Setting("RenderingMode", (int)0)]
+        [Setting("RenderingMode", 0)]
         public int RenderingMode
         {
             get

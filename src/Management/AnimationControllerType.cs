@@ -1,5 +1,3 @@
-using VeltaZa.SceneViewer.Management;
-
 namespace VeltaZa.SceneViewer.Management
 {
     public enum AnimationControllerType

@@ -178,43 +178,32 @@ namespace VeltaZa.SceneViewer.Management
         /// </summary>
         internal void AroundMoveHorizontal()
         {
-            double aov = attachedCamera.AngleOfView;
-            double temp = (double)dY / 180.0 * aov;
-            attachedCamera.RotateUp((float)temp);
+            attachedCamera.RotateUp((float)(dY / 180.0 * attachedCamera.AngleOfView));
         }
 
         internal void AroundMoveLeftHorizontal()
         {
-            double aov = attachedCamera.AngleOfView;
-            double temp = (double)dX / 180.0 * aov;
-
-            attachedCamera.RotateLeftHorizontal((float)temp);
+            attachedCamera.RotateLeftHorizontal((float)(dX / 180.0 * attachedCamera.AngleOfView));
         }
 
 
         private void AroundMoveSagittal()
         {
-            float aov = attachedCamera.AngleOfView;
-            float temp = (float)dY / 180.0f * aov;
             // The pivot is the picked object's centre; 60 is passed as a fixed third argument to
             // the sagittal orbit.
-            attachedCamera.RotateAroundPointSagittal(lookingAt, temp, 60.0f);
+            attachedCamera.RotateAroundPointSagittal(lookingAt, dY / 180.0f * attachedCamera.AngleOfView, 60.0f);
         }
 
         private void AroundPointMoveHorizontal()
         {
-            float aov = attachedCamera.AngleOfView;
-            float temp = (float)dX / 180.0f * aov;
-            attachedCamera.RotateAroundPointHorizontal(lookingAt, temp);
+            attachedCamera.RotateAroundPointHorizontal(lookingAt, dX / 180.0f * attachedCamera.AngleOfView);
         }
 
         private void ZoomMove()
         {
-            float aov = attachedCamera.AngleOfView;
-            float temp = (float)dY / 180.0f * aov;
             // Zoom moves the attached camera, scaled by 1500; dY 18 with angle 0.8 gives
             // 0.08 * 1500 = 120 units.
-            attachedCamera.Forward(temp * 1500f);
+            attachedCamera.Forward(dY / 180.0f * attachedCamera.AngleOfView * 1500f);
         }
 
         public void MoveDown()
@@ -310,7 +299,7 @@ namespace VeltaZa.SceneViewer.Management
                         }
                         if (selectedObject != null)
                         {
-                            lookingAt = (Vector3)selectedObject.AABB.Center;
+                            lookingAt = selectedObject.AABB.Center;
                             rightMouse = true;
                         }
                     }

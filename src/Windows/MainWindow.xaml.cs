@@ -109,8 +109,7 @@ namespace VeltaZa.SceneViewer.Windows {
         private void Executed_OpenViewerFile(object sender, ExecutedRoutedEventArgs e) {
             if (openFileDialog.ShowDialog(Util.GetMainWin32Window()) == System.Windows.Forms.DialogResult.OK) {
                 //file selected, try to load it
-                string fn = openFileDialog.FileName;
-                Viewer.Instance.SceneManager.Open(fn);
+                Viewer.Instance.SceneManager.Open(openFileDialog.FileName);
             }
         }
 

@@ -192,41 +192,41 @@ namespace VeltaZa.SceneViewer
         {
             switch (e.SettingName)
             {
-                case "GlobalHighlight":
+                case Settings.SETTING_NAME_GLOBAL_HIGHLIGHT:
                     SceneGraph.GlobalAbmientColor = new SlimDX.Color4(Settings.GlobalHighlight,
                         Settings.GlobalHighlight,
                         Settings.GlobalHighlight);
                     DrawScene();
                     break;
 
-                case "Reflection":
+                case Settings.SETTING_NAME_REFLECTION:
                     ApplyReflectionSettings();
                     SceneManager.ProcessScene();
                     DrawScene();
                     break;
 
-                case "ShadowDensity":
+                case Settings.SETTING_NAME_SHADOW_DENSITY:
                     ApplyShadowDensitySettings();
                     DrawScene();
                     break;
 
-                case "EnableShadows":
+                case Settings.SETTING_NAME_ENABLE_SHADOWS:
                     ApplyShadowsSetting();
                     DrawScene();
                     break;
 
-                case "ImageQuality":
+                case Settings.SETTING_NAME_IMAGE_QUALITY:
                     ApplyImageQualitySetting();
                     DrawScene();
                     break;
 
-                case "RenderingMode":
+                case Settings.SETTING_NAME_RENDERING_MODE:
                     ApplyRenderingModeSetting();
                     SceneManager.ProcessScene();
                     DrawScene();
                     break;
 
-                case "WorldBox":
+                case Settings.SETTING_NAME_WORLDBOX:
                     ApplyWorldBoxSetting();
                     DrawScene();
                     break;

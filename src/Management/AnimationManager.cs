@@ -113,10 +113,10 @@ namespace VeltaZa.SceneViewer.Management
         {
             switch (e.SettingName)
             {
-                case "AnimationSpeed":
+                case Settings.SETTING_NAME_ANIMATION_SPEED:
                     AnimationSpeed = Viewer.Instance.Settings.AnimationSpeed;
                     break;
-                case "LoopAnimation":
+                case Settings.SETTING_NAME_LOOP_ANIMATION:
                     Loop = Viewer.Instance.Settings.LoopAnimation;
                     break;
             }

@@ -109,7 +109,7 @@ namespace VeltaZa.SceneViewer.Management
         {
             // The path is rebuilt only for this setting name; a change takes effect at the next
             // Connect.
-            if (e.SettingName == "IpcRemotingConfigurationFilePath")
+            if (e.SettingName == Settings.SETTING_NAME_IPC_CONFIGURATION_FILE_PATH)
             {
                 IpcConfigurationFilePathReinitialize();
             }

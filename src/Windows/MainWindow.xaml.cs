@@ -54,16 +54,16 @@ namespace VeltaZa.SceneViewer.Windows {
 
         private void Settings_SettingsChanged(Object sender, SettingChangedEventArgs e) {
             switch (e.SettingName) {
-                case "Reflection":
-                case "EnableShadows":
-                case "ControlPannelVisibility":
-                case "NavigationPannelVisibility":
-                case "WorldBox":
+                case Settings.SETTING_NAME_REFLECTION:
+                case Settings.SETTING_NAME_ENABLE_SHADOWS:
+                case Settings.SETTING_NAME_CONTROL_PANNEL_VISIBILITY:
+                case Settings.SETTING_NAME_NAVIGATION_PANNEL_VISIBILITY:
+                case Settings.SETTING_NAME_WORLDBOX:
                     UpdateMenu();
                     break;
                 // The full-screen command only flips the setting, and this event is what actually
                 // resizes the window and updates the checkmark.
-                case "FullScreen":
+                case Settings.SETTING_NAME_FULLSCREEN:
                     UpdateMenu();
                     ToggleFullScreen();
                     break;

@@ -606,7 +606,7 @@ namespace VeltaZa.SceneViewer
             set
             {
                 // Stored as a culture name such as "en-US" and is not validated here. Load parses
-                // every other value with the culture currently in effect, not with this setting.
+                // every value with the invariant culture, not with this setting.
                 if (this.m_Culture != value)
                 {
                     this.m_Culture = value;

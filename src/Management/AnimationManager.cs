@@ -286,9 +286,10 @@ namespace VeltaZa.SceneViewer.Management
         /// </summary>
         public void AnimateToViewpoint(Viewpoint viewpoint)
         {
-            if (viewpoint == null) 
-                throw new ArgumentNullException("viewpoint"); if (animator.IsAnimationStarted) 
-            return;
+            if (viewpoint == null)
+                throw new ArgumentNullException("viewpoint");
+            if (animator.IsAnimationStarted)
+                return;
 
             interruptLoop = false;
 
